@@ -1,0 +1,5 @@
+namespace PELDEBEX.ServerCluster.Message.Queue;
+
+public interface IMessageFormatter
+{
+}

@@ -1,0 +1,3 @@
+namespace PELDEBEX.ServerCluster.Message.Queue;
+
+public delegate void ReceiveCompletedEventHandler(object sender, IReceiveCompletedEventArgs e);
