@@ -93,7 +93,7 @@ public class MessageQueueFactory : IMessageQueueFactory
     }
 
     /// <summary>
-    /// Example: "FormatName:Direct=OS:Server\server1" yields "Direct=OS:Direct=OS:Server\server1".
+    /// Example: "FormatName:Direct=OS:Server\server1" yields "Direct=OS:Server\server1".
     /// Other paths are kept unchanged, case included.
     /// </summary>
     public string FormatPath(string path)
@@ -103,7 +103,7 @@ public class MessageQueueFactory : IMessageQueueFactory
          * FormatName:Direct=OS:Server\server1*/
         if (path.StartsWith("FormatName:", StringComparison.OrdinalIgnoreCase))
         {
-            return $"Direct=OS:{path.Substring(path.IndexOf("Direct=OS:", StringComparison.OrdinalIgnoreCase))}";
+            return $"{path.Substring(path.IndexOf("Direct=OS:", StringComparison.OrdinalIgnoreCase))}";
         }
 
         return path;
