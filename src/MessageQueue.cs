@@ -59,13 +59,13 @@ public class MessageQueue : IMessageQueue
         while (DateTime.UtcNow - yetOn < timeout)
         {
             //fast retrieve
-            if (Peek().Id == id)
+            if (priorityQueue.Count > 0 && Peek().Id == id)
             {
                 // The head is checked again under the lock because another receiver may dequeue
                 // between the unlocked peek and here.
                 using (var l_time = TimedLock.Lock(latchObject))
                 {
-                    if (Peek().Id == id) return priorityQueue.Dequeue();
+                    if (priorityQueue.Count > 0 && Peek().Id == id) return priorityQueue.Dequeue();
                 }
             }
         }

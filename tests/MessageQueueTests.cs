@@ -53,6 +53,7 @@ public class MessageQueueTests
         var queue = factory.SafeCreate(@"Test\byId");
         var first = factory.CreateMessage("first");
         var second = factory.CreateMessage("second");
+        Assert.Null(queue.ReceiveById(first.Id, TimeSpan.FromMilliseconds(50)));
         queue.Send(first);
         queue.Send(second);
 
