@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using PELDEBEX.Utils.Common;
 
 namespace PELDEBEX.ServerCluster.Message.Queue.BuiltIn;
 
@@ -19,9 +20,8 @@ public class MessageQueueFactory : IMessageQueueFactory
     public IMessageQueue Create(string path)
     {
         var portPath = FormatPath(path);
+        using var l_time = TimedLock.Lock(MapQueue);
 
-        // Exists followed by Add is not one atomic step, so two concurrent creates of one path can
-        // both pass the check.
         if (Exists(portPath))
         {
             throw new ApplicationException($"{path} already exist");
@@ -35,6 +35,7 @@ public class MessageQueueFactory : IMessageQueueFactory
     public IMessageQueue SafeCreate(string path)
     {
         var portPath = FormatPath(path);
+        using var l_time = TimedLock.Lock(MapQueue);
 
         if (Exists(portPath))
         {
@@ -48,6 +49,7 @@ public class MessageQueueFactory : IMessageQueueFactory
     public void Delete(string path)
     {
         var portPath = FormatPath(path);
+        using var l_time = TimedLock.Lock(MapQueue);
 
         if (Exists(portPath))
         {

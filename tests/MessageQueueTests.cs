@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace PELDEBEX.ServerCluster.Message.Queue.BuiltIn.Tests;
@@ -19,6 +20,13 @@ public class MessageQueueTests
         Assert.Null(factory.Get(@"Test\unknown"));
         factory.Delete(@"Direct=OS:Test\registry");
         Assert.False(factory.Exists(@"Direct=OS:Test\registry"));
+
+        for (var round = 0; round < 100; round++)
+        {
+            var created = new IMessageQueue[4];
+            Parallel.For(0, created.Length, i => created[i] = factory.SafeCreate($@"Test\shared{round}"));
+            Assert.All(created, each => Assert.Same(created[0], each));
+        }
     }
 
     [Fact]
