@@ -114,6 +114,7 @@ public class MessageQueue : IMessageQueue
 
     public void Dispose()
     {
+        isNotEmptyEvent.Close();
     }
 
     public IAsyncResult BeginReceive()
