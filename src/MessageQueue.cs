@@ -54,9 +54,9 @@ public class MessageQueue : IMessageQueue
     /// </summary>
     public IMessage ReceiveById(string id, TimeSpan timeout)
     {
-        var yetOn = DateTime.UtcNow;
+        var startedAt = DateTime.UtcNow;
 
-        while (DateTime.UtcNow - yetOn < timeout)
+        while (DateTime.UtcNow - startedAt < timeout)
         {
             //fast retrieve
             if (priorityQueue.Count > 0 && Peek().Id == id)

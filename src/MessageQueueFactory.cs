@@ -13,57 +13,57 @@ public class MessageQueueFactory : IMessageQueueFactory
 
     public bool Exists(string path)
     {
-        var portPath = FormatPath(path);
-        return MapQueue.Contains(portPath);
+        var formattedPath = FormatPath(path);
+        return MapQueue.Contains(formattedPath);
     }
 
     public IMessageQueue Create(string path)
     {
-        var portPath = FormatPath(path);
+        var formattedPath = FormatPath(path);
         using var l_time = TimedLock.Lock(MapQueue);
 
-        if (Exists(portPath))
+        if (Exists(formattedPath))
         {
             throw new ApplicationException($"{path} already exist");
         }
 
-        var queue = new MessageQueue(portPath);
-        MapQueue.Add(portPath, queue);
+        var queue = new MessageQueue(formattedPath);
+        MapQueue.Add(formattedPath, queue);
         return queue;
     }
 
     public IMessageQueue SafeCreate(string path)
     {
-        var portPath = FormatPath(path);
+        var formattedPath = FormatPath(path);
         using var l_time = TimedLock.Lock(MapQueue);
 
-        if (Exists(portPath))
+        if (Exists(formattedPath))
         {
-            return MapQueue[portPath] as IMessageQueue;
+            return MapQueue[formattedPath] as IMessageQueue;
         }
 
         // The path is already formatted; formatting it a second time gives the same result.
-        return Create(portPath);
+        return Create(formattedPath);
     }
 
     public void Delete(string path)
     {
-        var portPath = FormatPath(path);
+        var formattedPath = FormatPath(path);
         using var l_time = TimedLock.Lock(MapQueue);
 
-        if (Exists(portPath))
+        if (Exists(formattedPath))
         {
-            MapQueue.Remove(portPath);
+            MapQueue.Remove(formattedPath);
         }
     }
 
     public IMessageQueue Get(string path)
     {
-        var portPath = FormatPath(path);
+        var formattedPath = FormatPath(path);
 
-        if (Exists(portPath))
+        if (Exists(formattedPath))
         {
-            return MapQueue[portPath] as IMessageQueue;
+            return MapQueue[formattedPath] as IMessageQueue;
         }
 
         return null;
