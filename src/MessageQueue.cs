@@ -145,27 +145,27 @@ public class MessageQueue : IMessageQueue
         // read and the swap.
         add
         {
-            ReceiveCompletedEventHandler snapshotTemp = receiveCompleted;
-            ReceiveCompletedEventHandler previousTemp;
+            ReceiveCompletedEventHandler current = receiveCompleted;
+            ReceiveCompletedEventHandler expected;
             do
             {
-                previousTemp = snapshotTemp;
-                ReceiveCompletedEventHandler __newTemp =
-                    (ReceiveCompletedEventHandler)Delegate.Combine(previousTemp, value);
-                snapshotTemp = Interlocked.CompareExchange(ref receiveCompleted, __newTemp, previousTemp);
-            } while (snapshotTemp != previousTemp);
+                expected = current;
+                ReceiveCompletedEventHandler combined =
+                    (ReceiveCompletedEventHandler)Delegate.Combine(expected, value);
+                current = Interlocked.CompareExchange(ref receiveCompleted, combined, expected);
+            } while (current != expected);
         }
         remove
         {
-            ReceiveCompletedEventHandler snapshotTemp = receiveCompleted;
-            ReceiveCompletedEventHandler previousTemp;
+            ReceiveCompletedEventHandler current = receiveCompleted;
+            ReceiveCompletedEventHandler expected;
             do
             {
-                previousTemp = snapshotTemp;
-                ReceiveCompletedEventHandler __newTemp =
-                    (ReceiveCompletedEventHandler)Delegate.Remove(previousTemp, value);
-                snapshotTemp = Interlocked.CompareExchange(ref receiveCompleted, __newTemp, previousTemp);
-            } while (snapshotTemp != previousTemp);
+                expected = current;
+                ReceiveCompletedEventHandler remaining =
+                    (ReceiveCompletedEventHandler)Delegate.Remove(expected, value);
+                current = Interlocked.CompareExchange(ref receiveCompleted, remaining, expected);
+            } while (current != expected);
         }
     }
 
