@@ -105,7 +105,7 @@ public class MessageQueueFactory : IMessageQueueFactory
          * FormatName:Direct=OS:Server\server1*/
         if (path.StartsWith("FormatName:", StringComparison.OrdinalIgnoreCase))
         {
-            return $"{path.Substring(path.IndexOf("Direct=OS:", StringComparison.OrdinalIgnoreCase))}";
+            return path.Substring(path.IndexOf("Direct=OS:", StringComparison.OrdinalIgnoreCase));
         }
 
         return path;
