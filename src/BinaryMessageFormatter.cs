@@ -1,5 +1,3 @@
-using System.Runtime.Serialization.Formatters.Binary;
-
 namespace PELDEBEX.ServerCluster.Message.Queue.BuiltIn;
 
 /// <summary>

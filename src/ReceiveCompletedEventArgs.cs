@@ -1,6 +1,4 @@
 using System;
-using System.Resources;
-using Microsoft.Extensions.Logging;
 
 namespace PELDEBEX.ServerCluster.Message.Queue.BuiltIn;
 
